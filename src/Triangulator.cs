@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Linq;
+
+/// <summary>
+/// Ear-clipping triangulation of a simple polygon given in the x and y of its points.
+/// </summary>
+public class Triangulator
+{
+    private List<Vector2> m_points = new List<Vector2>();
+
+    public Triangulator(Vector2[] points)
+    {
+        m_points = new List<Vector2>(points);
+    }
+
+    public Triangulator(Vector3[] points)
+    {
+        m_points = new List<Vector2>(points.Select(point => new Vector2(point.x, point.y)));
+    }
+
+    public int[] Triangulate()
+    {
+        List<int> indices = new List<int>();
+
+        int n = m_points.Count;
+        // Fewer than three points give an empty index array.
+        if (n < 3)
+            return indices.ToArray();
+
+        int[] V = new int[n];
+        // Counter-clockwise input, which has a positive area, keeps its order; clockwise input is
+        // reversed so the ears are tested counter-clockwise.
+        if (Area() > 0)
+        {
+            for (var v = 0; v < n; v++)
+                V[v] = v;
+        }
+        else
+        {
+            for (var v = 0; v < n; v++)
+                V[v] = (n - 1) - v;
+        }
+
+        var nv = n;
+        var count = 2 * nv;
+        for (int m = 0, v = nv - 1; nv > 2; )
+        {
+            // After 2*nv attempts without clipping an ear, the polygon is treated as degenerate
+            // and the partial result is returned.
+            if ((count--) <= 0)
+                return indices.ToArray();
+
+            var u = v;
+            if (nv <= u)
+                u = 0;
+
+            v = u + 1;
+            if (nv <= v)
+                v = 0;
+
+            var w = v + 1;
+            if (nv <= w)
+                w = 0;
+
+            if (Snip(u, v, w, nv, V))
+            {
+                int a, b, c;
+                a = V[u];
+                b = V[v];
+                c = V[w];
+
+                indices.Add(a);
+                indices.Add(b);
+                indices.Add(c);
+
+                m++;
+
+                // Removes the clipped vertex v by shifting the rest of V down.
+                for (int s = v, t = v + 1; t < nv; s++, t++)
+                    V[s] = V[t];
+
+                nv--;
+                count = 2 * nv;
+            }
+        }
+
+        // Reversing the list flips the winding of the emitted triangles.
+        indices.Reverse();
+
+        return indices.ToArray();
+    }
+
+    private float Area()
+    {
+        int n = m_points.Count;
+
+        float A = 0f;
+        for (int p = n - 1, q = 0; q < n; p = q++)
+        {
+            Vector2 pval = m_points[p];
+            Vector2 qval = m_points[q];
+
+            A += pval.x * qval.y - qval.x * pval.y;
+        }
+
+        // Shoelace formula: positive for counter-clockwise input. Example: the unit square in
+        // counter-clockwise order gives 1.
+        return (A * 0.5f);
+    }
+
+    private bool Snip(int u, int v, int w, int n, int[] V)
+    {
+        int p;
+        Vector2 A = m_points[V[u]];
+        Vector2 B = m_points[V[v]];
+        Vector2 C = m_points[V[w]];
+
+        // Rejects ears that are clockwise or collinear, using the cross product of AB and AC.
+        if (Mathf.Epsilon > (((B.x - A.x) * (C.y - A.y)) - ((B.y - A.y) * (C.x - A.x))))
+            return false;
+
+        for (p = 0; p < n; p++)
+        {
+            if ((p == u) || (p == v) || (p == w))
+                continue;
+
+            Vector2 P = m_points[V[p]];
+
+            if (InsideTriangle(A, B, C, P))
+                return false;
+        }
+
+        return true;
+    }
+
+    private bool InsideTriangle(Vector2 A, Vector2 B, Vector2 C, Vector2 P)
+    {
+        float ax, ay, bx, by, cx, cy, apx, apy, bpx, bpy, cpx, cpy;
+        float cCROSSap, bCROSScp, aCROSSbp;
+
+        ax = C.x - B.x; ay = C.y - B.y;
+        bx = A.x - C.x; by = A.y - C.y;
+        cx = B.x - A.x; cy = B.y - A.y;
+        apx = P.x - A.x; apy = P.y - A.y;
+        bpx = P.x - B.x; bpy = P.y - B.y;
+        cpx = P.x - C.x; cpy = P.y - C.y;
+
+        aCROSSbp = ax * bpy - ay * bpx;
+        cCROSSap = cx * apy - cy * apx;
+        bCROSScp = bx * cpy - by * cpx;
+
+        // Points on an edge count as inside, so a vertex touching a candidate ear blocks it.
+        return ((aCROSSbp >= 0f) && (bCROSScp >= 0f) && (cCROSSap >= 0f));
+    }
+}
