@@ -126,7 +126,7 @@ public class Controller2D : MonoBehaviour
         // Set up entities
         entityFactories = new Dictionary<EntityType, IEntity>();
         // Pan, Explode, Edit and Tutorial map to null, so BeginCreate must never run in these
-        // modes; HandleEntityCreation returns early for Pan, Edit and Explode.
+        // modes; HandleEntityCreation returns early for all four.
         entityFactories[EntityType.Pan] = null; // There's no entity for camera panning as it handles it internally right now
         entityFactories[EntityType.Freeform] = GetComponent<FreeformEntity>();
         entityFactories[EntityType.Circle] = GetComponent<CircleEntity>();
@@ -288,7 +288,7 @@ public class Controller2D : MonoBehaviour
     void HandleEntityCreation(bool useTouch = false)
     {
         // Don't manipulate entities if user is panning camera
-        if (currentEntityType == EntityType.Pan || currentEntityType == EntityType.Edit || currentEntityType == EntityType.Explode)
+        if (currentEntityType == EntityType.Pan || currentEntityType == EntityType.Edit || currentEntityType == EntityType.Explode || currentEntityType == EntityType.Tutorial)
             return;
 
         if (Input.GetMouseButtonDown((int)MouseClick.Left))
