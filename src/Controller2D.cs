@@ -66,7 +66,7 @@ public class Controller2D : MonoBehaviour
     List<SpringJoint2D> _selectedObjectSprings;
 
     bool isCreating;
-    bool isPhysicsPaused = false;
+    bool isPhysicsPaused = true;
     bool isClearRequested;
     bool isMenuVisible;
     bool isExitRequested = false;
