@@ -87,7 +87,7 @@ public class DrawingTests
     [Fact]
     public void SpringsAreSoftAndTheirSlidersChangeEverySpringOfTheBody()
     {
-        var game = Start(Draw(2, 200, 200, 300, 200), Draw(2, 500, 200, 600, 200), Draw(5, 205, 200, 505, 200), Draw(5, 195, 200, 495, 200));
+        var game = Start(TwoCircles, Draw(5, 205, 200, 505, 200), Draw(5, 195, 200, 495, 200));
         var springs = Bodies()[0].GetComponents<SpringJoint2D>();
         Assert.Equal(2, springs.Length);
         Assert.All(springs, spring => Assert.Same(Bodies()[1], spring.connectedBody));
@@ -104,7 +104,7 @@ public class DrawingTests
     [Fact]
     public void JointLineFollowsItsAnchorsAndGoesWithItsBody()
     {
-        var game = Start(Draw(2, 200, 200, 300, 200), Draw(2, 500, 200, 600, 200), Draw(4, 205, 200, 500, 200));
+        var game = Start(TwoCircles, Draw(4, 205, 200, 500, 200));
         var before = Lines()[0].GetPosition(0);
         game.Play("TogglePhysics", Tap(200, 200), "down 200 200", "drag 250 200", "up 250 200");
         Near(before + new Vector3(2, 0), Lines()[0].GetPosition(0));

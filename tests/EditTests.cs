@@ -7,8 +7,6 @@ using static Playing;
 /// </summary>
 public class EditTests
 {
-    const string TwoCircles = "SetCurrentEntityType 2\ndown 200 200\ndrag 300 200\nup 300 200\ndown 500 200\ndrag 600 200\nup 600 200";
-
     [Fact]
     public void TapSelectsDragMovesAndEmptyTapDeselects()
     {

@@ -83,7 +83,7 @@ public class GameTests
     [Fact]
     public void ClearAsksOnceThenDestroysEverythingDrawn()
     {
-        var game = Start(Draw(2, 200, 200, 300, 200), Draw(2, 500, 200, 600, 200), Draw(4, 200, 200, 500, 200), "ClearObjects");
+        var game = Start(TwoCircles, Draw(4, 200, 200, 500, 200), "ClearObjects");
         var controller = game.Scene.Controller;
         Assert.Equal("Press again to clear", controller.StatusLabel.text);
         game.Play("SetCurrentEntityType 7", "ClearObjects");

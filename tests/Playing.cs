@@ -14,6 +14,11 @@ using Xunit;
 static class Playing
 {
     /// <summary>
+    /// Two circles of scale 1, at pixels (200, 200) and (500, 200).
+    /// </summary>
+    public const string TwoCircles = "SetCurrentEntityType 2\ndown 200 200\ndrag 300 200\nup 300 200\ndown 500 200\ndrag 600 200\nup 600 200";
+
+    /// <summary>
     /// A new game past its menu, with the commands played.
     /// </summary>
     public static Game Start(params string[] commands)

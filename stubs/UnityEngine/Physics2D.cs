@@ -82,7 +82,10 @@ namespace UnityEngine
             }
         }
 
-        internal abstract Vector2[] Outline();
+        internal virtual Vector2[] Outline()
+        {
+            return new Vector2[0];
+        }
     }
 
     /// <summary>
@@ -124,11 +127,6 @@ namespace UnityEngine
                 var diameter = 2 * radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
                 return new Bounds(transform.TransformPoint(offset), new Vector3(diameter, diameter, 0));
             }
-        }
-
-        internal override Vector2[] Outline()
-        {
-            return new Vector2[0];
         }
     }
 
