@@ -856,13 +856,15 @@ public class Controller2D : MonoBehaviour
         if (isTutorial)
         {
             SidePanel.SetActive(true);
-            // The tutorial stops time but does not change isPhysicsPaused or the play icon.
+            // The tutorial stops time but does not change isPhysicsPaused or the play icon;
+            // turning it off runs time again unless the game is paused.
             SetTimeScale(0.0f);
         }
         else
         {
             SidePanel.SetActive(false);
             isOverSidePanel = false;
+            SetTimeScale(isPhysicsPaused ? 0.0f : 1.0f);
         }
 
         StatusLabel.text = "Tutorial " + (isTutorial ? "on" : "off");

@@ -76,7 +76,7 @@ public class FreeformEntity : MonoBehaviour, IEntity
         var last = GetLastPoint();
 
         // Prevents duplication if mouse/touch stands still
-        if (Mathf.Abs(pos3d.x - last.x) < 0.1 && Mathf.Abs(pos3d.y - last.y) < 0.1)
+        if (linePositions.Count > 0 && Mathf.Abs(pos3d.x - last.x) < 0.1 && Mathf.Abs(pos3d.y - last.y) < 0.1)
             return;
 
         currentIndex++;

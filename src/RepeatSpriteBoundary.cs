@@ -42,10 +42,10 @@ public class RepeatSpriteBoundary : MonoBehaviour
         s.sprite = sprite.sprite;
 
         // Tiles are added until they cover the rounded bounds size, stepping left and down from
-        // the object's position.
-        for (int j = 0; j * realsize.y < (int)Mathf.Round(sprite.bounds.size.y); j++)
+        // the object's position; there is always at least one tile.
+        for (int j = 0; j == 0 || j * realsize.y < (int)Mathf.Round(sprite.bounds.size.y); j++)
         {
-            for (int i = 0; i * realsize.x < (int)Mathf.Round(sprite.bounds.size.x); i++)
+            for (int i = 0; i == 0 || i * realsize.x < (int)Mathf.Round(sprite.bounds.size.x); i++)
             {
                 var _newObj =
                    (GameObject)Object.Instantiate(repeatSpriteObject);

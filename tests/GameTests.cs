@@ -117,6 +117,7 @@ public class GameTests
 
         controller.ToggleTutorial();
         Assert.Equal("Tutorial off", controller.StatusLabel.text);
+        Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
         game.Play("down 200 200", "drag 300 200", "up 300 200");
         Assert.Empty(Bodies());
         Assert.False(controller.SidePanel.activeSelf);
