@@ -205,7 +205,7 @@ public class Controller2D : MonoBehaviour
         HandleEntityCreation();
         HandleCamera();
         HandleEntityEdit();
-        HandleExpode();
+        HandleExplode();
     }
 
     /// <summary>
@@ -416,7 +416,7 @@ public class Controller2D : MonoBehaviour
         }
     }
 
-    void HandleExpode()
+    void HandleExplode()
     {
         if (currentEntityType != EntityType.Explode)
         {

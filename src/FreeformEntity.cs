@@ -137,18 +137,18 @@ public class FreeformEntity : MonoBehaviour, IEntity
         var mesh = new Mesh();
 
         var count = colliderPoints.Length;
-        var vectices = new Vector3[count]; // 2D to 3D conversion
+        var vertices = new Vector3[count]; // 2D to 3D conversion
         for (var i = 0; i < count; i++)
         {           
             var p = colliderPoints[i];
             // Mesh vertices use z 10, the same depth used to turn screen points into world points.
-            vectices[i] = new Vector3(p.x, p.y, 10);
+            vertices[i] = new Vector3(p.x, p.y, 10);
         }
         var triangulator = new Triangulator(colliderPoints);
         var triangles = triangulator.Triangulate();
          
         // Assign vertices and triangles
-        mesh.vertices = vectices;
+        mesh.vertices = vertices;
         mesh.triangles = triangles;
         meshFilter.mesh = mesh;
 

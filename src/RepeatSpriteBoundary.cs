@@ -47,11 +47,11 @@ public class RepeatSpriteBoundary : MonoBehaviour
         {
             for (int i = 0; i == 0 || i * realsize.x < (int)Mathf.Round(sprite.bounds.size.x); i++)
             {
-                var _newObj =
+                var newObject =
                    (GameObject)Object.Instantiate(repeatSpriteObject);
-                _newObj.transform.position = transform.position - new Vector3((realsize.x * i), (realsize.y * j), 0);
-                _newObj.transform.localScale = scaleChangeVector;
-                _newObj.transform.parent = transform;
+                newObject.transform.position = transform.position - new Vector3((realsize.x * i), (realsize.y * j), 0);
+                newObject.transform.localScale = scaleChangeVector;
+                newObject.transform.parent = transform;
             }
         }
         // The template object is only used for cloning; the original renderer is hidden so only
