@@ -28,7 +28,7 @@ public class CircleEntity : MonoBehaviour, IEntity
         
         // Calculate startPosition, Camera is set to z - 10
         var position = PrimaryCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 10f));
-        _createdObject = Instantiate(CirclePrefab, position, Quaternion.identity) as GameObject;
+        _createdObject = Instantiate(CirclePrefab, position, Quaternion.identity);
         _createdObject.GetComponent<Renderer>().material = objectMaterial;
         _createdObject.GetComponent<Rigidbody2D>().isKinematic = true;
     }

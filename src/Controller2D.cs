@@ -313,7 +313,7 @@ public class Controller2D : MonoBehaviour
             {
                 // Duplicate object
                 var pos = PrimaryCamera.ScreenToWorldPoint(Input.mousePosition);
-                var newObject = Instantiate(selectedObject, new Vector3(pos.x, pos.y), selectedObject.transform.rotation) as GameObject;
+                var newObject = Instantiate(selectedObject, new Vector3(pos.x, pos.y), selectedObject.transform.rotation);
                 // The copy would otherwise carry the highlight material of the selected original,
                 // so it gets the stored original material.
                 newObject.GetComponent<Renderer>().sharedMaterial = actualObjectMaterial;

@@ -37,7 +37,7 @@ public class FreeformEntity : MonoBehaviour, IEntity
         _objectMaterial = objectMaterial;
 
         // Create a new line
-        var go = GameObject.Instantiate(LinePrefab) as GameObject;
+        var go = GameObject.Instantiate(LinePrefab);
 
         // Set it as our current line
         currentLine = go.GetComponent<LineRenderer>();
@@ -113,7 +113,7 @@ public class FreeformEntity : MonoBehaviour, IEntity
             return;
 
         // Create from prefab
-        var freeObject = GameObject.Instantiate(FreePolygonPrefab) as GameObject;
+        var freeObject = GameObject.Instantiate(FreePolygonPrefab);
         var collider = freeObject.GetComponent<PolygonCollider2D>();
 
         var colliderPoints = new Vector2[linePositions.Count];
@@ -130,7 +130,7 @@ public class FreeformEntity : MonoBehaviour, IEntity
         }
         collider.SetPath(0, colliderPoints);
         // Mass is the number of kept points, so a stroke of 40 points weighs 40.
-        freeObject.GetComponent<Rigidbody2D>().mass = (float) linePositions.Count; // Mass = lenght of user action
+        freeObject.GetComponent<Rigidbody2D>().mass = linePositions.Count; // Mass = length of user action
 
         // Draw mesh
         var meshFilter = freeObject.GetComponent<MeshFilter>();

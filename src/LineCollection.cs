@@ -64,7 +64,7 @@ public class LineCollection : MonoBehaviour
 			Start = start;
 			End = end;
 			IsSpring = isSpring;
-			var lineObject = (GameObject)GameObject.Instantiate(linePrefab);
+			var lineObject = GameObject.Instantiate(linePrefab);
 			Line = lineObject.GetComponent<LineRenderer>();
 			Line.SetVertexCount(2);
 			lineObject.GetComponent<Renderer>().material = material;

@@ -48,7 +48,7 @@ public class RepeatSpriteBoundary : MonoBehaviour
             for (int i = 0; i == 0 || i * realsize.x < (int)Mathf.Round(sprite.bounds.size.x); i++)
             {
                 var newObject =
-                   (GameObject)Object.Instantiate(repeatSpriteObject);
+                   Object.Instantiate(repeatSpriteObject);
                 newObject.transform.position = transform.position - new Vector3((realsize.x * i), (realsize.y * j), 0);
                 newObject.transform.localScale = scaleChangeVector;
                 newObject.transform.parent = transform;

@@ -32,7 +32,7 @@ public class SpringEntity : MonoBehaviour, IEntity
 		startScreenPosition = screenPosition;
 		Vector3 point = PrimaryCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 10));
 	    point.z = -1;
-		GameObject lineObject = (GameObject)Instantiate(LinePrefab);
+		GameObject lineObject = Instantiate(LinePrefab);
 		currentLine = lineObject.GetComponent<LineRenderer>();
 		currentLine.SetVertexCount(2);
 		currentLine.SetPosition(0, point);

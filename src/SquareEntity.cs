@@ -24,7 +24,7 @@ public class SquareEntity : MonoBehaviour, IEntity
     	startPoint = screenPosition;
         Vector3 point = PrimaryCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 10));
 
-        _createdObject = (GameObject)Instantiate(SquarePrefab, point, Quaternion.identity);
+        _createdObject = Instantiate(SquarePrefab, point, Quaternion.identity);
         _createdObject.GetComponent<Renderer>().material = objectMaterial;
         // Kinematic so the box stays still and is not driven by physics while its scale changes.
         _createdObject.GetComponent<Rigidbody2D>().isKinematic = true;
