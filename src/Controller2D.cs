@@ -244,9 +244,8 @@ public class Controller2D : MonoBehaviour
         if (objectToFollow == null)
             return;
 
-        var newPosition = PrimaryCamera.transform.position;
         // Follow clamps to the same bounds as manual panning: x in -110 to 110, y in -1 to 100.
-        newPosition = new Vector3(
+        var newPosition = new Vector3(
             Mathf.Clamp(objectToFollow.position.x, -110f, 110f),
             Mathf.Clamp(objectToFollow.position.y, -1f, 100f),
             PrimaryCamera.transform.position.z);
@@ -403,7 +402,7 @@ public class Controller2D : MonoBehaviour
             if (isPhysicsPaused)
             {
                 // Direct move
-                selectedObject.transform.position = new Vector3(newPosition.x, newPosition.y, newPosition.z);
+                selectedObject.transform.position = newPosition;
             }
             else
             {

@@ -68,9 +68,7 @@ public class RepeatSpriteBoundary : MonoBehaviour
     {
         BoxCollider2D boxCollider = SpriteObject.AddComponent<BoxCollider2D>();
 
-        Vector2 offset = boxCollider.offset;
-
-        float x = offset.x;
+        float x = boxCollider.offset.x;
 
         float y = boxCollider.offset.y;
 
