@@ -189,7 +189,7 @@ public class Controller2D : MonoBehaviour
         // degrees per frame by hand.
         if (isPhysicsPaused && isApplyingTorque && selectedObject != null)
         {
-            selectedObject.transform.Rotate(new Vector3(0,0,1), isForward ? 2 : -2);
+            selectedObject.transform.Rotate(Vector3.forward, isForward ? 2 : -2);
         }
         
         if (IsOnMenu())

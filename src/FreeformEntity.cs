@@ -122,7 +122,7 @@ public class FreeformEntity : MonoBehaviour, IEntity
         // Every point is shifted by the first point, so the first point becomes local 0,0; a
         // stroke from 3,4 to 5,4 becomes 0,0 to 2,0.
         var offset = new Vector2(linePositions[0].x, linePositions[0].y);
-        colliderPoints[0] = new Vector2(0, 0); // We can't subtract from initial point
+        colliderPoints[0] = Vector2.zero; // We can't subtract from initial point
         for (int i = 1; i < linePositions.Count; i++)
         {
             colliderPoints[i] = new Vector2(linePositions[i].x - offset.x, linePositions[i].y - offset.y);

@@ -20,7 +20,7 @@ public class RepeatSpriteBoundary : MonoBehaviour
         Vector2 realsize = new Vector2(sprite.bounds.size.x / transform.localScale.x,
                                        sprite.bounds.size.y / transform.localScale.y);
 
-        Vector3 scaleChangeVector = new Vector3(1, 1, 1);
+        Vector3 scaleChangeVector = Vector3.one;
         if (gridX != 0)
         {
             // gridX gives the number of columns. Example: bounds 4 and gridX 8 give tiles 0.5
